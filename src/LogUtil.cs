@@ -17,7 +17,7 @@ namespace CopyRun
         }
 
         /// <summary>
-        /// 生成Logger 日志文件名：文件名_完整DateTime.Now.ToString("yyyyMMddHHmmssms").log 
+        /// 生成Logger 日志文件名：文件名_完整DateTime.Now.ToString("yyyyMMddHHmmssfff").log 
         /// </summary>
         /// <param name="logFileName"></param>
         /// <returns></returns>
@@ -28,7 +28,7 @@ namespace CopyRun
         }
 
         /// <summary>
-        /// 生成  日志文件名：文件名_完整DateTime.Now.ToString("yyyyMMddHHmmssms")_随机Guid.log 
+        /// 生成  日志文件名：文件名_完整DateTime.Now.ToString("yyyyMMddHHmmssfff")_随机Guid.log 
         /// </summary>
         /// <param name="logFileName"></param>
         /// <returns></returns>
@@ -40,7 +40,7 @@ namespace CopyRun
         }
 
         /// <summary>
-        /// 生成  日志文件名：文件名_完整DateTime.Now.ToString("yyyyMMddHHmmssms")_随机4位int.log 
+        /// 生成  日志文件名：文件名_完整DateTime.Now.ToString("yyyyMMddHHmmssfff")_随机4位int.log 
         /// </summary>
         /// <param name="logFileName"></param>
         /// <returns></returns>

@@ -12,7 +12,7 @@ namespace CopyRun
         public Logger(string logFileName, LogFileIdx LogFileIdx1 = LogFileIdx.None, LogFileIdx LogFileIdx2 = LogFileIdx.None, LogFileIdx LogFileIdx3 = LogFileIdx.None, LogFileIdx LogFileIdx4 = LogFileIdx.None, int maxLogCount = 5)
         {
 
-            // Parts are joined with no separator, e.g. "app.exe" + "20240101120000" + "1234" +
+            // Parts are joined with no separator, e.g. "app.exe" + "20240101120000000" + "1234" +
             // ".log".
             innerlogFileName = logFileName + GetLogFileIdxText(LogFileIdx1) + GetLogFileIdxText(LogFileIdx2) + GetLogFileIdxText(LogFileIdx3) + GetLogFileIdxText(LogFileIdx4) + ".log";
 
@@ -54,9 +54,9 @@ namespace CopyRun
             }
             if (lfi == LogFileIdx.FullNowString)
             {
-                // "ms" here is minutes then seconds repeated, not milliseconds, so two names
-                // within the same second match.
-                return DateTime.Now.ToString("yyyyMMddHHmmssms");
+                // Every part is zero-padded, so all names have the same length for the cleanup
+                // pattern.
+                return DateTime.Now.ToString("yyyyMMddHHmmssfff");
             }
             return string.Empty;
         }

@@ -49,7 +49,8 @@ namespace CopyRun
             };
 
             // Every argument must match one of the four known "Key=value" prefixes; any unknown or
-            // malformed argument fails the whole run, while a key never given stays empty.
+            // malformed argument fails the whole run, as does a missing FileName or TempFileName; a
+            // missing WorkingDirectory or Arguments stays empty.
             var result = args.All(x =>
             {
                 return dictionary.Any(y =>
@@ -67,7 +68,7 @@ namespace CopyRun
             });
 
 
-            if (!result)
+            if (!result || dictionary["FileName"] == string.Empty || dictionary["TempFileName"] == string.Empty)
             {
                 log.log( "参数与变量匹配失败");
                 return;

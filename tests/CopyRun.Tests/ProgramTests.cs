@@ -84,6 +84,7 @@ namespace CopyRun.Tests
 
             string target = Script("target.sh", "echo old");
             Assert.Contains("参数与变量匹配失败", RunAndReadLog("FileName=" + target, "Foo=1"));
+            Assert.Contains("参数与变量匹配失败", RunAndReadLog("FileName=" + target));
             Assert.Equal("#!/bin/sh\necho old\n", File.ReadAllText(target));
         }
 

@@ -18,9 +18,9 @@ namespace CopyRun.Tests
         public void LoggerKeepsNewestOldLogsAndWritesTimestampedLine()
         {
             string baseFile = Path.Combine(dir, "app.exe");
-            // Shifting by whole days keeps the minute and second digits, so the names match the new log's length.
+            // Newest first, whole days apart.
             string[] old = Enumerable.Range(1, 6)
-                .Select(i => baseFile + DateTime.Now.AddDays(-i).ToString("yyyyMMddHHmmssms") + "1234.log")
+                .Select(i => baseFile + DateTime.Now.AddDays(-i).ToString("yyyyMMddHHmmssfff") + "1234.log")
                 .ToArray();
             foreach (string f in old)
             {
