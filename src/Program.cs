@@ -90,7 +90,7 @@ namespace CopyRun
             {
                 File.Copy(dest.FullName, backup.FullName);
             }
-            int rTryCount = 0;
+            int retryCount = 0;
             while (true)
             {
                 try
@@ -101,12 +101,12 @@ namespace CopyRun
                 {
                     log.log(ex.Message);
 
-                    rTryCount++;
+                    retryCount++;
 
                     // Ten failed attempts about 10 ms apart give the old program a short window to
                     // exit and release the file; after that the backup is left on disk and named
                     // in the log.
-                    if (rTryCount >= 10)
+                    if (retryCount >= 10)
                     {
                         log.log("复制文件过程出错，待覆盖文件的备份为（" + backup.FullName + "）");
 
@@ -115,7 +115,7 @@ namespace CopyRun
                         return;
                     }
 
-                    log.log(string.Format("复制文件过程出错，正在进行第{0}次重试", rTryCount));
+                    log.log(string.Format("复制文件过程出错，正在进行第{0}次重试", retryCount));
 
                     Thread.Sleep(10);
 
