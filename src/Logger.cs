@@ -16,14 +16,14 @@ namespace CopyRun
             // ".log".
             innerlogFileName = logFileName + GetLogFileIdxText(LogFileIdx1) + GetLogFileIdxText(LogFileIdx2) + GetLogFileIdxText(LogFileIdx3) + GetLogFileIdxText(LogFileIdx4) + ".log";
 
-            var oldfileInfo = new FileInfo(logFileName);
+            var baseFileInfo = new FileInfo(logFileName);
             var logfileInfo = new FileInfo(innerlogFileName);
 
             // The pattern pads the base name with '?' to the new log's length, so only logs with a
             // suffix of the same length match; sorted newest-name first, all but the newest
             // maxLogCount - 1 are deleted before this run's log is written.
-            oldfileInfo.Directory
-                .GetFiles(string.Format("{0}.log", oldfileInfo.Name.PadRight(logfileInfo.Name.Length - 3, '?')))
+            baseFileInfo.Directory
+                .GetFiles(string.Format("{0}.log", baseFileInfo.Name.PadRight(logfileInfo.Name.Length - 3, '?')))
                 .OrderByDescending(x => x.Name)
                 .Skip(maxLogCount - 1)
                 .ToList()
